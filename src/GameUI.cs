@@ -58,7 +58,7 @@ public class GameUI : MonoBehaviour
         pVec3 = transform.Find("EnemyNumUI/Point").transform.position;
         pText = mTotalEnemyTankNum.ToString();
         mEnemyNumObject = TCNum.CreateNum(new Vector2(0f, 0.5f), pVec3, 1, pText, GameObject.Find("Canvas/GameUI"));
-        pLevelObject.transform.localScale = new Vector3(50f, 50f, 50f);
+        mEnemyNumObject.transform.localScale = new Vector3(50f, 50f, 50f);
 
         transform.Find("PauseButton").GetComponent<Button>().onClick.AddListener(LoadPauseGame);
 

@@ -23,7 +23,7 @@ public class MainMenu : MonoBehaviour {
 
     void Awake() {
         Application.targetFrameRate = 60;
-        GameDefine.kGameScene = GameScene.kInMenu;
+        GameDefine.kGameScene = GameScene.kInMainMenu;
         // Game settings are initialized here before any language- or sound-dependent UI is built.
         GameDefine.InitGame();
         // Children "4" and "5" are the sound on and off buttons; only one is active at a time.

@@ -95,7 +95,7 @@ public class RankScene : MonoBehaviour {
             return;
         }
 
-        GameDefine.kGameScene = GameScene.kInMenu;
+        GameDefine.kGameScene = GameScene.kInMainMenu;
         SceneManager.LoadScene("MainMenu");
     }
 

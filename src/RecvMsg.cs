@@ -93,7 +93,7 @@ public class RecvMsg {
 			//服务器返回更新游戏信息
 			case 'U':
 				if (GameDefine.kGameScene == GameScene.kInMainMenu) {
-					TCDlg.CreateDlg (DlgType.kDlgUpdateGame, string.Empty);
+					TCDlg.CreateDlg (DlgType.kDlgGamelience, string.Empty);
 				}
 				break;
 

@@ -87,8 +87,7 @@ public class SprayGroups : MonoBehaviour
     }
 
     /// <summary>
-    /// Nothing in this class ever sets mIsTrigged to true, so no jet fires unless something outside
-    /// sets it.
+    /// The jets start once the SprayTrigger's collider touches another collider.
     /// </summary>
     private void ListenCollision()
     {
@@ -96,5 +95,7 @@ public class SprayGroups : MonoBehaviour
         {
             return;
         }      
+
+        mIsTrigged = mCollider2D.IsTouchingLayers();
     }
 }
