@@ -7,8 +7,8 @@ using System.Net.Sockets;
 public class GameNet : MonoBehaviour {
 
     /// <summary>
-    /// Shared lock with the socket thread that writes mRecvMsg. Only one pending message is held,
-    /// so a newer one replaces an unread one.
+    /// Shared lock with the socket thread that writes mRecvMsg. Text arriving before it is read is
+    /// appended to the unread text, so every chunk reaches RecvMsg.
     /// </summary>
     public static UnityEngine.Object mLocker=new UnityEngine.Object();
 	public static string mRecvMsg = null;
@@ -41,7 +41,8 @@ public class GameNet : MonoBehaviour {
     
 	void StartGameNet()
 	{
-		string tHost="www.game-server.example";
+		// The setting GAME_SERVER names the host; unset, it is the game's own server.
+		string tHost=Environment.GetEnvironmentVariable("GAME_SERVER") ?? "www.game-server.example";
 		// Runs on the worker thread because DNS lookup and connect block; the first resolved
 		// address is used.
 		string tUrl=System.Net.Dns.GetHostEntry(tHost).AddressList[0].ToString();
