@@ -1,20 +1,12 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 public class ServerLinkTests
 {
-    static ServerLinkTests()
-    {
-        Environment.SetEnvironmentVariable("PLAYER_PREFS", Path.Combine(Path.GetTempPath(), "tank-tests-" + Environment.ProcessId + ".txt"));
-    }
-
     [Fact]
     public void AdIntervalFromServerIsClamped()
     {
+        Play.Launch();
         RecvMsg.RecvNewMsg("<SI|7>");
         Assert.Equal(3, GameDefine.GetInstlInterval());
         RecvMsg.RecvNewMsg("<SI|0><SI|");

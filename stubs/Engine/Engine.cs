@@ -66,7 +66,8 @@ namespace UnityEngine
             for (int i = 0; i < n; i++) Frame();
         }
 
-        public static void Frame()
+        // Returns whether a scene loaded at the end of the frame.
+        public static bool Frame()
         {
             Input.BeginFrame();
             foreach (Component c in sComps.ToArray()) if (c is Canvas k && k.enabled && k.Live) k.Place();
@@ -81,12 +82,13 @@ namespace UnityEngine
                 if (c is MonoBehaviour b && b.mStarted && b.enabled && b.Live) Call(b, "Update");
             MonoBehaviour.StepCoroutines();
             DOTween.Step();
-            EndOfFrame();
+            bool loaded = EndOfFrame();
             Time.sTime += Time.deltaTime;
             Time.frameCount++;
+            return loaded;
         }
 
-        static void EndOfFrame()
+        static bool EndOfFrame()
         {
             var due = sDestroys.FindAll(d => d.due <= Time.sTime + 1e-6);
             sDestroys.RemoveAll(d => d.due <= Time.sTime + 1e-6);
@@ -104,10 +106,11 @@ namespace UnityEngine
                 }
             }
             Compact();
-            if (sPendingScene == null) return;
+            if (sPendingScene == null) return false;
             string s = sPendingScene;
             sPendingScene = null;
             LoadScene(s);
+            return true;
         }
 
         static void Kill(GameObject g)
