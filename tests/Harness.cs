@@ -3,6 +3,8 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
@@ -14,12 +16,29 @@ public static class Play
 {
     // What the game printed (links, sounds, ads) and logged (exceptions) since the launch.
     public static readonly StringWriter Out = new StringWriter(), Err = new StringWriter();
+    static readonly List<(FieldInfo, object)> mStatics = new List<(FieldInfo, object)>();
 
     static Play()
     {
         Environment.SetEnvironmentVariable("PLAYER_PREFS", Path.Combine(Path.GetTempPath(), "tank-tests-" + Environment.ProcessId + ".txt"));
         Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1");
         GameScenes.Register();
+        // The scripts' static fields as a new process starts them (readonly ones are kept as they are).
+        foreach (Type t in typeof(GameDefine).Assembly.GetTypes())
+        {
+            if (t.IsGenericTypeDefinition)
+            {
+                continue;
+            }
+            RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly))
+            {
+                if (!f.IsLiteral && !f.IsInitOnly)
+                {
+                    mStatics.Add((f, f.GetValue(null)));
+                }
+            }
+        }
     }
 
     // A new launch of the game: the last one quits, the scripts' static state starts over as in a
@@ -31,12 +50,9 @@ public static class Play
         {
             PlayerPrefs.DeleteAll();
         }
-        foreach (Type t in typeof(GameDefine).Assembly.GetTypes())
+        foreach (var (pField, pValue) in mStatics)
         {
-            if (t.TypeInitializer != null && Array.TrueForAll(t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public), f => !f.IsInitOnly))
-            {
-                t.TypeInitializer.Invoke(null, null);
-            }
+            pField.SetValue(null, pValue);
         }
         CultureInfo.CurrentUICulture = new CultureInfo(pCulture);
         Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -86,6 +102,35 @@ public static class Play
         Engine.Frame();
         Engine.MouseUp(new Vector2(pX, pY));
         Engine.Frame();
+    }
+
+    // A round of pLevel started as the player starts one: level select, the level's button, and the
+    // level 1 tip dialog closed.
+    public static void StartRound(int pLevel = 1)
+    {
+        if (GameDefine.GetGameLevelNum() < pLevel)
+        {
+            GameDefine.SetGameLevelNum(pLevel);
+        }
+        Click("Canvas/MainMenu/1");
+        Click("Canvas/MoveLayer/" + pLevel);
+        Frames();
+        if (Find("Canvas/TCDlg(Clone)/YesButton") != null)
+        {
+            Click("Canvas/TCDlg(Clone)/YesButton");
+        }
+    }
+
+    // The server stand-in on this machine, as a test that needs it starts it; stop it when done.
+    public static Server StartServer(int pVersion = 1, int pInterval = 2)
+    {
+        return GameServer.Start(8300, pVersion, pInterval, TextWriter.Null);
+    }
+
+    // Waits (in real time) until the game has verified with the server and may send.
+    public static void Online()
+    {
+        Assert.True(Until(() => SendMsg.mIsAbleSendMsg), "not online");
     }
 
     public static GameObject Find(string pPath)

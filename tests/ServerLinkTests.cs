@@ -14,4 +14,21 @@ public class ServerLinkTests
         RecvMsg.RecvNewMsg("4>");
         Assert.Equal(4, GameDefine.GetInstlInterval());
     }
+
+    [Fact]
+    public void MenuShowsOnlinePlayersOnceVerified()
+    {
+        Server pServer = Play.StartServer();
+        try
+        {
+            Play.Launch();
+            Play.Online();
+            Assert.True(Play.Until(() => Play.Text("Canvas/MainMenu/PlayerNum") == "Online Players: 1"));
+        }
+        finally
+        {
+            pServer.Stop();
+        }
+        Play.NoErrors();
+    }
 }
