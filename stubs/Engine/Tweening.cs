@@ -134,7 +134,7 @@ namespace DG.Tweening
             {
                 if (t < start) break;
                 i.Goto(t - start);
-                if (!i.mDone && t - start >= i.mDuration - 1e-4f) i.Finish();
+                if (!i.mDone && t - start >= i.mDuration - 1e-4f) { i.Goto(i.mDuration); i.Finish(); }
                 start += i.mDuration;
             }
         }
@@ -165,8 +165,9 @@ namespace DG.Tweening
                 if (t.mDone || t.mNested) continue;
                 if (t.TargetGone) { t.mDone = true; continue; }
                 t.mElapsed += Time.deltaTime;
-                t.Goto(t.mElapsed);
-                if (t.mElapsed >= t.mDuration - 1e-4f) t.Finish();
+                bool end = t.mElapsed >= t.mDuration - 1e-4f;
+                t.Goto(end ? t.mDuration : t.mElapsed);
+                if (end) t.Finish();
             }
             sTweens.RemoveAll(t => t.mDone || t.mNested);
         }

@@ -107,7 +107,7 @@ static class Prefabs
     static GameObject GameOver()
     {
         GameObject g = Img("GameOver", null, 0, 0, "Sprite/NewUI/GameOver/GO_Bk", Screen.width, Screen.height);
-        Img("Win", g, 0, 190, "Sprite/NewUI/GameOver/GO_Win_EN", 400, 140);
+        Img("Win", g, 0, 190, "Sprite/NewUI/GameOver/GO_Result", 400, 140);
         Img("Rank", g, -120, 40, "Sprite/NewUI/GameOver/GO_Rank_EN", 200, 60);
         Txt("RankNum", g, 120, 40, "", 200, 60);
         Img("NoNet", g, 120, 40, "Sprite/NewUI/GameOver/GO_NoNet_EN", 240, 60);
