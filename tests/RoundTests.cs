@@ -4,21 +4,28 @@ using Xunit;
 
 public class RoundTests
 {
-    // The digits of GameUI's numbers: 0 level, 1 enemies left, 2..4 ammo A..C.
-    internal static string Num(int pIndex)
+    // GameUI's numbers: 0 level, 1 enemies left, 2..4 ammo A..C.
+    static Transform Counter(int pIndex)
     {
         Transform pUI = Play.Find("Canvas/GameUI").transform;
-        string s = "";
         for (int i = 0, k = 0; i < pUI.childCount; i++)
         {
-            Transform t = pUI.GetChild(i);
-            if (t.name == "TCNum" && k++ == pIndex)
+            if (pUI.GetChild(i).name == "TCNum" && k++ == pIndex)
             {
-                for (int j = 0; j < t.childCount; j++)
-                {
-                    s += t.GetChild(j).GetComponent<Image>().sprite.name.Substring(6);
-                }
+                return pUI.GetChild(i);
             }
+        }
+        return null;
+    }
+
+    // A number's digits.
+    internal static string Num(int pIndex)
+    {
+        Transform t = Counter(pIndex);
+        string s = "";
+        for (int j = 0; j < t.childCount; j++)
+        {
+            s += t.GetChild(j).GetComponent<Image>().sprite.name.Substring(6);
         }
         return s;
     }
@@ -181,6 +188,8 @@ public class RoundTests
         Play.Launch();
         Play.StartRound(pLevel);
         Assert.Equal(pShown, Num(1));
+        // the enemy count is drawn at the other counters' scale
+        Assert.Equal(Counter(2).localScale, Counter(1).localScale);
         Play.Wait(4);
         Assert.Equal(pCap, GameObject.FindGameObjectsWithTag("EnemyTank").Length);
         if (pLevel == 1)
