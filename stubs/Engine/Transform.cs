@@ -121,13 +121,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (GameObject g in Engine.sObjects)
-                {
-                    if (g.mDead || g.tag != "MainCamera" || !g.activeInHierarchy) continue;
-                    Camera c = g.GetComponent<Camera>();
-                    if (c is not null && c.enabled) return c;
-                }
-                return null;
+                Camera c = GameObject.FindGameObjectWithTag("MainCamera")?.GetComponent<Camera>();
+                return c is not null && c.enabled ? c : null;
             }
         }
 

@@ -25,8 +25,10 @@ namespace DG.Tweening
         internal virtual void Begin() { }
         internal abstract void Goto(float t);
 
+        // Sets the end value, then the callback.
         internal void Finish()
         {
+            Goto(mDuration);
             mDone = true;
             if (mOnComplete != null) Engine.Guard(() => mOnComplete());
         }
@@ -134,7 +136,7 @@ namespace DG.Tweening
             {
                 if (t < start) break;
                 i.Goto(t - start);
-                if (!i.mDone && t - start >= i.mDuration - 1e-4f) { i.Goto(i.mDuration); i.Finish(); }
+                if (!i.mDone && t - start >= i.mDuration - 1e-4f) i.Finish();
                 start += i.mDuration;
             }
         }
@@ -165,9 +167,8 @@ namespace DG.Tweening
                 if (t.mDone || t.mNested) continue;
                 if (t.TargetGone) { t.mDone = true; continue; }
                 t.mElapsed += Time.deltaTime;
-                bool end = t.mElapsed >= t.mDuration - 1e-4f;
-                t.Goto(end ? t.mDuration : t.mElapsed);
-                if (end) t.Finish();
+                t.Goto(t.mElapsed);
+                if (t.mElapsed >= t.mDuration - 1e-4f) t.Finish();
             }
             sTweens.RemoveAll(t => t.mDone || t.mNested);
         }
@@ -211,7 +212,7 @@ namespace DG.Tweening
             {
                 if (t.mDone || t.mNested || !ReferenceEquals(t.mTarget, target)) continue;
                 n++;
-                if (complete) { t.Goto(t.mDuration); t.Finish(); }
+                if (complete) t.Finish();
                 t.mDone = true;
             }
             return n;
