@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -38,7 +40,16 @@ public class RankSceneTests
         Server pServer = Play.StartServer();
         try
         {
+            // A better player who has left is held, but neither listed nor counted.
+            using (TcpClient pGone = ServerLinkTests.Join())
+            {
+                ServerLinkTests.Send(pGone, "<S5|gone><S3>");
+                ServerLinkTests.Send(pGone, "<SD|" + ServerLinkTests.Code(ServerLinkTests.Read(pGone, "<SD")) + "9>");
+                ServerLinkTests.Read(pGone, "<SM");
+            }
+            Assert.True(SpinWait.SpinUntil(() => pServer.OnlineCount == 0, 5000));
             Assert.True(Play.Until(() => Words().Length == 4 && Play.Text(kMyRank).StartsWith("Your Rank: 1 ")));
+            Assert.Equal(2, pServer.PlayerCount);
             Assert.Equal(new[] { "1", "Unkown", "English", "0" }, Words());
             // Any second <SA> would bring another list.
             GameDefine.kAllPlayersRankInfo = null;

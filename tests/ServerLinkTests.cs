@@ -10,7 +10,7 @@ public class ServerLinkTests
     const string kPlayers = "Canvas/MainMenu/PlayerNum";
 
     // A second player on its own link, answering the key with the game's own coding.
-    static TcpClient Join()
+    internal static TcpClient Join()
     {
         TcpClient pClient = new TcpClient("127.0.0.1", 8300);
         pClient.GetStream().ReadTimeout = 5000;
@@ -18,20 +18,20 @@ public class ServerLinkTests
         return pClient;
     }
 
-    static string Code(string pKeyMsg)
+    internal static string Code(string pKeyMsg)
     {
         MethodInfo pCode = typeof(SendMsg).GetMethod("GetVerifyCode", BindingFlags.NonPublic | BindingFlags.Static);
         return (string)pCode.Invoke(null, new object[] { pKeyMsg.Substring(4, 50) });
     }
 
-    static void Send(TcpClient pClient, string pText)
+    internal static void Send(TcpClient pClient, string pText)
     {
         byte[] pBytes = Encoding.UTF8.GetBytes(pText);
         pClient.GetStream().Write(pBytes, 0, pBytes.Length);
     }
 
     // The next message with this tag.
-    static string Read(TcpClient pClient, string pTag)
+    internal static string Read(TcpClient pClient, string pTag)
     {
         StringBuilder pMsg = new StringBuilder();
         while (!pMsg.ToString().StartsWith(pTag) || pMsg[pMsg.Length - 1] != '>')

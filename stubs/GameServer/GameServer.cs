@@ -1,7 +1,8 @@
 // Stands in for the game's server: the TCP peer of src/RecvMsg.cs and src/SendMsg.cs. It hands out
 // the key challenge and checks the answer, tells the date, the online count, the ad interval and
 // the update notice, keeps every player's name, country, id and level in memory, and answers the
-// level with the rank and the rank request with the list, best first.
+// level with the rank and the rank request with the list, best first, both among the players online
+// now: players who left are held (their id brings them back) but left out while away.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -221,7 +222,7 @@ public sealed class Server
                 pNote = StoreLevel(pConn, pData);
                 break;
             case "SA":
-                List<Player> pList = mPlayers.Values.OrderByDescending(p => p.Level).ToList();
+                List<Player> pList = OnlinePlayers().OrderByDescending(p => p.Level).ToList();
                 pConn.Send("<SL|" + string.Join("|", pList.Select(p => p.Name + "|" + p.Country + "|" + p.Level)) + ">");
                 pNote = "rank list of " + pList.Count + " sent";
                 break;
@@ -266,9 +267,16 @@ public sealed class Server
 
         Player pPlayer = mPlayers[pConn.mPlayerKey];
         pPlayer.mLevel = pLevel;
-        int pRank = 1 + mPlayers.Values.Count(p => p.Level > pLevel);
+        List<Player> pOnline = OnlinePlayers();
+        int pRank = 1 + pOnline.Count(p => p.Level > pLevel);
         pConn.Send("<SM|" + pRank + ">");
-        return "level " + pLevel + ", rank " + pRank + " of " + mPlayers.Count;
+        return "level " + pLevel + ", rank " + pRank + " of " + pOnline.Count + " online";
+    }
+
+    // The players of the verified, open connections (the ones OnlineNow counts).
+    private List<Player> OnlinePlayers()
+    {
+        return mConnections.Where(c => c.mIsVerified && !c.mIsClosed).Select(c => mPlayers[c.mPlayerKey]).Distinct().ToList();
     }
 
     private int OnlineNow()
