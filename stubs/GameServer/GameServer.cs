@@ -273,24 +273,26 @@ public sealed class Server
         return "level " + pLevel + ", rank " + pRank + " of " + pOnline.Count + " online";
     }
 
-    // The players of the verified, open connections (the ones OnlineNow counts).
+    // The verified, open connections: the ones counted online.
+    private IEnumerable<Connection> OnlineConnections()
+    {
+        return mConnections.Where(c => c.mIsVerified && !c.mIsClosed);
+    }
+
     private List<Player> OnlinePlayers()
     {
-        return mConnections.Where(c => c.mIsVerified && !c.mIsClosed).Select(c => mPlayers[c.mPlayerKey]).Distinct().ToList();
+        return OnlineConnections().Select(c => mPlayers[c.mPlayerKey]).Distinct().ToList();
     }
 
     private int OnlineNow()
     {
-        return mConnections.Count(c => c.mIsVerified && !c.mIsClosed);
+        return OnlineConnections().Count();
     }
 
     private void BroadcastOnline()
     {
         string pMsg = "<SP|" + OnlineNow() + ">";
-        foreach (Connection c in mConnections)
-        {
-            if (c.mIsVerified && !c.mIsClosed) c.Send(pMsg);
-        }
+        foreach (Connection c in OnlineConnections()) c.Send(pMsg);
         Log("online " + pMsg);
     }
 
