@@ -22,8 +22,7 @@ public class GameLayer : MonoBehaviour {
 	[HideInInspector] public List<GameObject> mEnemyTankList;
 	public float mGameTimeIndex=0;
 	/// <summary>
-	/// Static, so a value of 1 left over from a finished game is still set when the next GameLayer
-	/// starts.
+	/// Static; InitGame sets it back to 0 for each new game.
 	/// </summary>
 	public static int mGameOverBugState=0;
 	private float mGameOverBugStateTimeIndex=0;
@@ -49,6 +48,7 @@ public class GameLayer : MonoBehaviour {
 
 		GameDefine.kIsGamePause = false;
 		GameDefine.kIsGameOver = false;
+		mGameOverBugState = 0;
 		// The tagged objects must exist in the scene, or this throws.
 		mTank=GameObject.FindGameObjectWithTag("MyTank").gameObject;
         mDirectionButton = GameObject.FindGameObjectWithTag("DirectionButton").gameObject;

@@ -28,6 +28,15 @@ public class GameOverTests
         Play.Click(kPanel + "/2");
         Play.Frames();
         Assert.NotNull(Play.Find("Canvas/MainMenu"));
+        // Back pressed in the frame the panel comes: the next round still runs on.
+        Play.StartRound(1);
+        RoundTests.MyTank().HurtByBullet(20);
+        Play.Frames(30);
+        Engine.HoldKey(KeyCode.Escape);
+        Play.Frames();
+        Play.StartRound(1);
+        Play.Wait(4);
+        Assert.NotNull(Play.Find("Canvas/GameUI"));
         Play.NoErrors();
     }
 
