@@ -44,9 +44,12 @@ public class GameNet : MonoBehaviour {
 		// The setting GAME_SERVER names the host; unset, it is the game's own server.
 		string tHost=Environment.GetEnvironmentVariable("GAME_SERVER") ?? "www.game-server.example";
 		// Runs on the worker thread because DNS lookup and connect block; the first resolved
-		// address is used.
-		string tUrl=System.Net.Dns.GetHostEntry(tHost).AddressList[0].ToString();
-		ClientSocket.GetInstance().ConnectServer(tUrl,8300);
+		// address is used. A failed lookup leaves the game unconnected, and Update tries again.
+		try {
+			string tUrl=System.Net.Dns.GetHostEntry(tHost).AddressList[0].ToString();
+			ClientSocket.GetInstance().ConnectServer(tUrl,8300);
+		} catch(Exception) {
+		}
 	}
 
 	void Update()

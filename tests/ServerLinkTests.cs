@@ -1,3 +1,4 @@
+using System;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -154,6 +155,13 @@ public class ServerLinkTests
             Thread.Sleep(300);
             Play.Frames();
             Assert.False(Net.ClientSocket.GetInstance().mIsConnected);
+            Assert.True(Play.Until(() => Play.Text(kPlayers) == "Online Players: 1"));
+            // Unset, the game's own host doesn't resolve here: the game stays up and tries again.
+            Environment.SetEnvironmentVariable("GAME_SERVER", null);
+            Play.Launch();
+            Thread.Sleep(500);
+            Environment.SetEnvironmentVariable("GAME_SERVER", "127.0.0.1");
+            Assert.Equal("No Net", Play.Text(kPlayers));
             Assert.True(Play.Until(() => Play.Text(kPlayers) == "Online Players: 1"));
         }
         finally
