@@ -168,7 +168,7 @@ public class RankScene : MonoBehaviour {
         {
             int i = 1;
             bool pIsGoOut = false;
-            // A field with no '|' or '>' after it is never added, and pIndex then stops moving.
+            // A field with no '|' or '>' after it is never added, and the reading ends there.
             while (pIsGoOut == false && pIndex + i < pLen)
             {
                 // An empty field is not split off, because the search starts one character past
@@ -185,6 +185,10 @@ public class RankScene : MonoBehaviour {
                 {
                     i++;
                 }
+            }
+            if (pIsGoOut == false)
+            {
+                break;
             }
         }
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -84,6 +85,12 @@ public class RankSceneTests
             Assert.Equal(i == 1 ? 0.8f : 0.7f, pRows[i].transform.localScale.x, 3);
         }
         Play.NoErrors();
+        // An empty list is read to its end and shows no rows.
+        Play.Launch();
+        Play.Click("Canvas/MainMenu/2");
+        RecvMsg.RecvNewMsg("<SL|>");
+        Assert.True(Task.Run(() => Play.Frames()).Wait(5000), "the list is read forever");
+        Assert.Empty(Words());
     }
 
     [Fact]
