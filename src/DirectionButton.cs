@@ -86,7 +86,7 @@ public class DirectionButton : MonoBehaviour
                     PlayerTouch(touch.position, 2);
                 }
                 else
-                    if (touch.phase == TouchPhase.Ended)
+                    if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                     {
                         PlayerTouch(touch.position, 3);
                     }

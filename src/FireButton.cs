@@ -255,7 +255,7 @@ public class FireButton : MonoBehaviour {
                     PlayerTouch(touch.position, 2);
                 }
                 else
-                    if (touch.phase == TouchPhase.Ended)
+                    if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                     {
                         PlayerTouch(touch.position, 3);
                     }
@@ -265,9 +265,9 @@ public class FireButton : MonoBehaviour {
     // player touch -------------------------------
     void PlayerTouch(Vector2 pTouchVec, int pState)
     {
-        // Touches on the left half belong to the direction control and are ignored here, including
-        // releases there.
-        if (pTouchVec.x < Screen.width * 0.5)
+        // Touches on the left half belong to the direction control and are ignored here, but for
+        // the release of the last finger, which stops firing.
+        if (pTouchVec.x < Screen.width * 0.5 && (pState != 3 || Input.touches.Length > 1))
         {
             return;
         }

@@ -175,6 +175,14 @@ public class RoundTests
         Play.Tap(995, 159);
         Assert.Null(Play.Find("BounceBullet(Clone)"));
         Assert.Equal("2 0 6", Num(2) + " " + Num(3) + " " + Num(4));
+        // A finger slid off to the left half and lifted there stops firing too.
+        Engine.MouseDown(new Vector2(1147, 175));
+        Play.Frames();
+        Engine.MouseMove(new Vector2(400, 175));
+        Play.Frames();
+        Engine.MouseUp(new Vector2(400, 175));
+        Play.Wait(1);
+        Assert.Equal("1", Num(2));
         Play.NoErrors();
     }
 
