@@ -135,6 +135,11 @@ public class EnemyManager : MonoBehaviour {
 
     // Update is called once per frame
     void Update () {
+        if (GameDefine.kIsGamePause || GameDefine.kIsGameOver)
+        {
+            return;
+        }
+
         mTimeIndex += Time.deltaTime;
 
         // Checked twice a second, so at most one tank spawns per half second.

@@ -130,7 +130,8 @@ public class EnemyTank_Path : RotateTank {
     private MoveDirection GetMoveDirection(Vector3 pVec1, Vector3 pVec2)
     {
         MoveDirection mDirection = MoveDirection.kMoveDown;
-        float ver = 0.001f;
+        // The same tolerance as the path check in IsTwoRight.
+        float ver = 0.05f;
         // If both axes match (duplicate points) the vertical result wins; if neither does, the
         // default is down.
         if (Mathf.Abs(pVec1.y - pVec2.y) < ver)

@@ -84,9 +84,9 @@ public class Grenade : MonoBehaviour
                 {
                     Vector3 pDirection;
 
-                    // Farther than 1 unit, the tank is pushed along one axis chosen from its
-                    // offset from the blast. Closer than that, it is pushed along the main axis of
-                    // the grenade's own velocity.
+                    // Farther than 1 unit, the tank is pushed along the main axis of its offset
+                    // from the blast. Closer than that, it is pushed along the main axis of the
+                    // grenade's own velocity.
                     if (Vector3.Distance(pObject2.transform.position, transform.position) > 1f)
                     {
                         pDirection = pObject2.transform.position - transform.position;
@@ -94,7 +94,7 @@ public class Grenade : MonoBehaviour
                         float x = pDirection.x;
                         float y = pDirection.y;
 
-                        if (Mathf.Abs(x) < Mathf.Abs(y))
+                        if (Mathf.Abs(x) > Mathf.Abs(y))
                         {
                             if (x > 0)
                             {

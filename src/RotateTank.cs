@@ -229,6 +229,9 @@ public class RotateTank:EnemyTank
 	}
 
 	protected void EnemyTankFire(){
+		// A hit or a hole during the recoil has already ended this attack.
+		if (mEnemyTankState != EnemyTankState.kFire)
+			return;
 		//每次攻击结束，重置位置
 		mTower.transform.localPosition = new Vector3 (0, 0, 0);
 		// 0.298 is the gun's rest offset; the positions are reset here and in ResetTowerGun so an

@@ -101,6 +101,7 @@ public class TCAnimate : MonoBehaviour
                         if (mRepeatNum == 0)
                         {
                             mIsAblePlay = false;
+                            mSpriteRender.sprite = mSpriteList[mCurrentFrame];
                             return;
                         }
                     }
