@@ -30,7 +30,7 @@ public class Bullet : MonoBehaviour
             pSpeed = 16;
         }
 
-        GameObject pObject = Instantiate(pPrefab) as GameObject;
+        GameObject pObject = Instantiate(pPrefab);
         pObject.transform.position = pVec;
         pObject.tag = "Bullet";
 

@@ -14,7 +14,7 @@ public class EatProp : MonoBehaviour
 
     public static GameObject CreateEatProp(EatPropType pType, Vector3 pVec, int pPointNum)
     {
-        GameObject pObject = Instantiate(GameRes.GetInstance().mEatPropObject) as GameObject;
+        GameObject pObject = Instantiate(GameRes.GetInstance().mEatPropObject);
         pObject.transform.position = pVec;
         pObject.GetComponent<SpriteRenderer>().sprite = GameRes.GetInstance().mEatPropSpriteList[(int)pType];
 

@@ -108,7 +108,7 @@ public class GameLayer : MonoBehaviour {
 
 	public GameObject CreateTextObject(string pWord,Vector3 pVec)
 	{
-		GameObject tObj=Instantiate(GameRes.GetInstance().mGameText) as GameObject;
+		GameObject tObj=Instantiate(GameRes.GetInstance().mGameText);
 		tObj.GetComponent<Text>().text=pWord;
 		tObj.transform.position=pVec;
 		tObj.transform.SetParent(GameObject.Find("Canvas").gameObject.transform);
@@ -128,7 +128,7 @@ public class GameLayer : MonoBehaviour {
 	
 	public void CreateRip(Vector3 pVec)
 	{
-		GameObject tRipObject=Instantiate(GameRes.GetInstance().mRip) as GameObject;
+		GameObject tRipObject=Instantiate(GameRes.GetInstance().mRip);
 		tRipObject.transform.position=pVec;
 		GameObject.Destroy(tRipObject,10);
 	}

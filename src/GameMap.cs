@@ -31,7 +31,7 @@ public class GameMap : MonoBehaviour {
 	//创建景物地图背景
 	void CreateGroundBk()
 	{
-		GameObject tObj1=Instantiate(GameRes.GetInstance().mGroundBkObject) as GameObject;
+		GameObject tObj1=Instantiate(GameRes.GetInstance().mGroundBkObject);
 		float tWidth=tObj1.GetComponent<SpriteRenderer>().sprite.bounds.size.x;
 		// The background tile is scaled to the map width. The first tile sits on the bottom-left
 		// corner, and further tiles stack one tile height upward until they pass the top, which
@@ -48,7 +48,7 @@ public class GameMap : MonoBehaviour {
 			// Advances half a tile to the next centre, places the tile, then advances another half
 			// to its top edge.
 			tempy+=temp1*0.5f;
-			GameObject tObj2=Instantiate(GameRes.GetInstance().mGroundBkObject) as GameObject;
+			GameObject tObj2=Instantiate(GameRes.GetInstance().mGroundBkObject);
 			tObj2.transform.position=new Vector3(tpx,tempy,0);
 			tObj2.transform.localScale=new Vector3(tScale,tScale,tScale);
 			tempy+=temp1*0.5f;
@@ -88,7 +88,7 @@ public class GameMap : MonoBehaviour {
 	void InitOneLine(Vector3 pVec,float width,bool pIsRotate)
 	{
 		float tpx=width/mLineWidth;
-		GameObject tObj=Instantiate(mLine,pVec,Quaternion.identity) as GameObject;
+		GameObject tObj=Instantiate(mLine,pVec,Quaternion.identity);
 		tObj.transform.SetParent(mLineParent.transform);
 		tObj.transform.localScale=new Vector3(tpx,2,5);
 		if(pIsRotate)

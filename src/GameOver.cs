@@ -30,7 +30,7 @@ public class GameOver : MonoBehaviour
         // Requires a GameRes instance in the scene and a root object named "Canvas"; the panel is
         // parented without keeping world position so it lays out in canvas space.
         GameObject pObject = GameObject.Instantiate(GameRes.GetInstance().mGameOverObject
-            , new Vector3(0, 0, 0), Quaternion.identity) as GameObject;
+            , new Vector3(0, 0, 0), Quaternion.identity);
         GameObject pCanvas = GameObject.Find("Canvas");
         pObject.transform.SetParent(pCanvas.transform, false);
         pObject.GetComponent<GameOver>().InitGameOver(pIsWin);

@@ -287,9 +287,9 @@ public class GameUI : MonoBehaviour
 
 
 
-        mBulletNum[0] = (int)((float)pReset1 * 1.5) + 1;
-        mBulletNum[1] = (int)((float)pReset2 * 1.5) + 1;
-        mBulletNum[2] = (int)((float)pReset3 * 1.5) + 1;
+        mBulletNum[0] = (int)(pReset1 * 1.5) + 1;
+        mBulletNum[1] = (int)(pReset2 * 1.5) + 1;
+        mBulletNum[2] = (int)(pReset3 * 1.5) + 1;
     }
 
     public void KillOneEnemyTank()

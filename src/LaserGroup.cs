@@ -76,7 +76,7 @@ public class LaserGroup : MonoBehaviour {
             return false;
         }
 
-        GameObject pLaser = (GameObject)Instantiate(GameRes.GetInstance().mLaser);
+        GameObject pLaser = Instantiate(GameRes.GetInstance().mLaser);
         Vector3 pPoint1 = mPointList[pNum].mPoint1;
         Vector3 pPoint2 = mPointList[pNum].mPoint2;
         pLaser.GetComponent<Laser>().InitLaser(pPoint1,pPoint2);

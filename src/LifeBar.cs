@@ -17,7 +17,7 @@ public class LifeBar : MonoBehaviour {
     
 
     public static GameObject CreateLifeBar(GameObject pFather, bool pIsEnemy, float pScale = 0.95f) {
-        GameObject go = (GameObject)Instantiate(GameRes.GetInstance().mLifeBar);
+        GameObject go = Instantiate(GameRes.GetInstance().mLifeBar);
         go.GetComponent<LifeBar>().InitLifeBar(pFather,pIsEnemy,pScale);
         return go;
     }

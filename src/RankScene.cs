@@ -237,7 +237,7 @@ public class RankScene : MonoBehaviour {
 
     void InitText(Vector3 pVec, string pWord)
     {
-        GameObject pText = Instantiate(mTextObject, pVec, Quaternion.identity) as GameObject;
+        GameObject pText = Instantiate(mTextObject, pVec, Quaternion.identity);
         pText.transform.SetParent(mContent.transform, false);
         pText.GetComponent<Text>().text = pWord;
         pText.transform.localScale = new Vector3(mScale, mScale, mScale);

@@ -29,7 +29,7 @@ public class RotateGun : MonoBehaviour
 		// .gameObject then throws.
 		for(int i = 1;i <= this.transform.childCount;i++){
 			string gunName = "Gun" + i.ToString ();
-			GameObject gun = ((Transform)this.transform.Find (gunName)).gameObject;
+			GameObject gun = this.transform.Find (gunName).gameObject;
 			//存储gun
 			mGunList.Add (gun);
 			// Each gun's recoil point is its local position moved one unit toward the turret

@@ -28,8 +28,8 @@ public class RotateTank:EnemyTank
 
 	protected override void Awake ()
 	{
-		mTower = ((Transform)this.transform.Find ("Tower")).gameObject;
-		mGun = ((Transform)this.transform.Find ("Tower/Gun")).gameObject;
+		mTower = this.transform.Find ("Tower").gameObject;
+		mGun = this.transform.Find ("Tower/Gun").gameObject;
 
 		// Sprites are swapped before base.Awake so the base class starts with the chosen skin.
 		ChangeTankPic ();

@@ -75,10 +75,10 @@ public class SelectGame:MonoBehaviour
 
 		mMaxLevel = GameDefine.GetGameLevelNum();
 
-		mMoveLayer = ((Transform)this.transform.Find ("MoveLayer")).gameObject;
+		mMoveLayer = this.transform.Find ("MoveLayer").gameObject;
 		mMoveLayerOriginVec = mMoveLayer.transform.position;
 
-		Button pButton = ((Transform)transform.Find ("CloseButton")).GetComponent<Button> ();
+		Button pButton = transform.Find ("CloseButton").GetComponent<Button> ();
 		pButton.onClick.AddListener (MainMenu);
 
 		// Ceiling division: 25 levels at 24 per page gives 2 pages. A total of zero gives 1 page.
@@ -95,7 +95,7 @@ public class SelectGame:MonoBehaviour
 		// ratio.
 		mAreaWidth = mAreaHeight * scale;
 		//底部条的坐标
-		float targetY = ((Transform)this.transform.Find ("RectBottomFlag")).transform.position.y;
+		float targetY = this.transform.Find ("RectBottomFlag").transform.position.y;
 		//得到除底部条和上面显示区域的空白高度
 		mAreaHeight = mAreaHeight * 0.5f + Mathf.Abs (targetY);
 
@@ -131,8 +131,8 @@ public class SelectGame:MonoBehaviour
 	/// Loads the scroll point.
 	/// </summary>
 	private void LoadScrollPoint(){
-		mWhitePoint = ((Transform)this.transform.Find ("WhitePoint")).gameObject;
-		GameObject p2 = ((Transform)this.transform.Find ("BlackPoint")).gameObject;
+		mWhitePoint = this.transform.Find ("WhitePoint").gameObject;
+		GameObject p2 = this.transform.Find ("BlackPoint").gameObject;
 		mPointY = mWhitePoint.transform.position.y;
 		// Needs mAreaWidth and mTotalPage set first; GetPointVec depends on both.
 		mWhitePoint.transform.position = GetPointVec (0);
@@ -141,7 +141,7 @@ public class SelectGame:MonoBehaviour
 		for (int i = 1; i < mTotalPage; i++) {
 			// One black dot is cloned per extra page from the scene's template, which serves as
 			// the first page's dot.
-			GameObject pButton = Instantiate(p2, GetPointVec(i), Quaternion.identity) as GameObject;
+			GameObject pButton = Instantiate(p2, GetPointVec(i), Quaternion.identity);
 			pButton.transform.SetParent (this.transform, true);
 			pButton.transform.localScale = new Vector3 (0.95f, 0.95f, 0.95f);
 			mBlackPointVec.Add (pButton);
@@ -222,17 +222,17 @@ public class SelectGame:MonoBehaviour
 	private void InitButton(Vector3 pVec,int pLevelNum){
 
 		if (pLevelNum > mMaxLevel) {
-			GameObject pButton = Instantiate (mLock, pVec, Quaternion.identity) as GameObject;
+			GameObject pButton = Instantiate (mLock, pVec, Quaternion.identity);
 			pButton.transform.SetParent (mMoveLayer.transform, true);
 			pButton.transform.localScale = mButtonScale;
 		} else {
-			GameObject pButton = Instantiate (mSLButton, pVec, Quaternion.identity) as GameObject;
+			GameObject pButton = Instantiate (mSLButton, pVec, Quaternion.identity);
 			pButton.transform.SetParent (mMoveLayer.transform, true);
 			pButton.transform.localScale = mButtonScale;
 			//按钮名字
 			pButton.name = pLevelNum.ToString ();
 			//设置页面数字
-			Text pText = ((Transform)pButton.transform.Find ("Text")).GetComponent<Text> ();
+			Text pText = pButton.transform.Find ("Text").GetComponent<Text> ();
 			pText.text = pLevelNum.ToString ();
 
 			//注册按钮
@@ -244,7 +244,7 @@ public class SelectGame:MonoBehaviour
 			int num = GameDefine.GetStarNum (pLevelNum);
 			for (int i = 1; i <= 3; i++) {
 				string starNum = "Star0" + i.ToString ();
-				GameObject star = ((Transform)pButton.transform.Find (starNum)).gameObject;
+				GameObject star = pButton.transform.Find (starNum).gameObject;
 				// Stars past the earned count are hidden; each button prefab must contain
 				// Star01..Star03.
 				if (i > num) {

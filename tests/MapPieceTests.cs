@@ -24,7 +24,7 @@ public class MapPieceTests
 
     static BaseTank Enemy(float pX, float pY)
     {
-        return ((GameObject)Object.Instantiate(GameRes.GetInstance().mEnemyTank, new Vector3(pX, pY, 0), Quaternion.identity)).GetComponent<BaseTank>();
+        return Object.Instantiate(GameRes.GetInstance().mEnemyTank, new Vector3(pX, pY, 0), Quaternion.identity).GetComponent<BaseTank>();
     }
 
     static void Drive(Vector2 pPad, float pSeconds)
