@@ -60,7 +60,7 @@ public class EnemyManager : MonoBehaviour {
 
     private void CreateTankByPoint(Vector3 pVec)
     {
-        GameObject pObject = Instantiate(GameRes.GetInstance().mEnemyTank, pVec, Quaternion.identity);
+        Instantiate(GameRes.GetInstance().mEnemyTank, pVec, Quaternion.identity);
         mCurretnExsitTankNum++;
         mHaveBornTankNum++;
     }

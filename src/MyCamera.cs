@@ -34,14 +34,13 @@ public class MyCamera : MonoBehaviour {
 
     public bool IsInCamera(GameObject pObject)
     {
-        GameObject pCham = pObject;
         //先以渲染图判断物体，未加判断渲染器的组件
-        SpriteRenderer pSprite = pCham.GetComponent<SpriteRenderer>();
+        SpriteRenderer pSprite = pObject.GetComponent<SpriteRenderer>();
         //有的物体没有图，比如空的子物体。
         if (pSprite)
         {
             // Only the vertical axis is tested, since the camera always spans the full map width.
-            float pLenVar = Mathf.Abs(pCham.transform.position.y - transform.position.y);
+            float pLenVar = Mathf.Abs(pObject.transform.position.y - transform.position.y);
             // The sprite's half height is subtracted, so an object counts as visible only when it
             // lies wholly on screen.
             float pMaxLen = (mCameraHeight * 0.5f - pSprite.bounds.size.y * 0.5f);

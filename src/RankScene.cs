@@ -76,7 +76,6 @@ public class RankScene : MonoBehaviour {
         // Row spacing is the label height times 1.3, scaled like the row text.
         mWordHeight = mLabelObject[0].GetComponent<RectTransform>().rect.height * 1.3f * mScale;
         mContentSize = mContent.GetComponent<RectTransform>().sizeDelta;
-        float pScrollX = mScrollView.GetComponent<RectTransform>().sizeDelta.x;
         float pLayerWidth = mScrollView.GetComponent<RectTransform>().sizeDelta.x;
 
         float pAspectRatio = Screen.height * 1.0f / Screen.width;
