@@ -175,10 +175,10 @@ public class EnemyManager : MonoBehaviour {
         }
         else
         {
-            int num = 0;
+            int nearestNum = 0;
             float minDis = 999999f;
             Vector3 playerPos = GameLayer.GetInstance().mTank.transform.position;
-            // With no born points num stays 0 and the indexing throws, so at least one
+            // With no born points nearestNum stays 0 and the indexing throws, so at least one
             // TankBornPoint child is needed.
             for (int i = 0; i < mBornPointList.Count; ++i)
             {
@@ -186,11 +186,11 @@ public class EnemyManager : MonoBehaviour {
                 if (dis < minDis)
                 {
                     minDis = dis;
-                    num = i;
+                    nearestNum = i;
                 }
             }  
 
-            Vector3 v = mBornPointList[num];
+            Vector3 v = mBornPointList[nearestNum];
             CreateTankByPoint(v);
 
         }

@@ -129,7 +129,7 @@ public class EnemyTank_Path : RotateTank {
     // get direction ---------------------------
     private MoveDirection GetMoveDirection(Vector3 pVec1, Vector3 pVec2)
     {
-        MoveDirection mDirection = MoveDirection.kMoveDown;
+        MoveDirection pDirection = MoveDirection.kMoveDown;
         // The same tolerance as the path check in IsTwoRight.
         float ver = 0.05f;
         // If both axes match (duplicate points) the vertical result wins; if neither does, the
@@ -138,11 +138,11 @@ public class EnemyTank_Path : RotateTank {
         {
             if (pVec2.x > pVec1.x)
             {
-                mDirection = MoveDirection.kMoveRight;
+                pDirection = MoveDirection.kMoveRight;
             }
             else
             {
-                mDirection = MoveDirection.kMoveLeft;
+                pDirection = MoveDirection.kMoveLeft;
             }
 
         }
@@ -151,15 +151,15 @@ public class EnemyTank_Path : RotateTank {
         {
             if (pVec2.y > pVec1.y)
             {
-                mDirection = MoveDirection.kMoveUp;
+                pDirection = MoveDirection.kMoveUp;
             }
             else
             {
-                mDirection = MoveDirection.kMoveDown;
+                pDirection = MoveDirection.kMoveDown;
             }
         }
 
-        return mDirection;
+        return pDirection;
     }
 
     // judge is touch target position ---------------
@@ -325,7 +325,7 @@ public class EnemyTank_Path : RotateTank {
         MoveDirection dir = GetMoveDirection(pVec1, pVec2);
         float ver = 0.1f;
 
-        BackPoint mBack = new BackPoint();
+        BackPoint pBack = new BackPoint();
 
         // on is dirrection is x
         if (dir == MoveDirection.kMoveUp || dir == MoveDirection.kMoveDown)
@@ -335,18 +335,18 @@ public class EnemyTank_Path : RotateTank {
             {
                 if (dir == MoveDirection.kMoveUp && pPoint.y > pVec1.y - ver && pPoint.y < pVec2.y + ver)
                 {
-                    mBack.mIsAbleBack = true;
+                    pBack.mIsAbleBack = true;
                 }
 
                 if (dir == MoveDirection.kMoveDown && pPoint.y > pVec2.y - ver && pPoint.y < pVec1.y + ver)
                 {
-                    mBack.mIsAbleBack = true;
+                    pBack.mIsAbleBack = true;
                 }
 
-                if (mBack.mIsAbleBack)
+                if (pBack.mIsAbleBack)
                 {
-                    mBack.mPoint = pPoint;
-                    mBack.mPoint.x = pVec1.x;
+                    pBack.mPoint = pPoint;
+                    pBack.mPoint.x = pVec1.x;
                 }
             }
         }
@@ -358,23 +358,23 @@ public class EnemyTank_Path : RotateTank {
             {
                 if (dir == MoveDirection.kMoveRight && pPoint.x > pVec1.x - ver && pPoint.x < pVec2.x + ver)
                 {
-                    mBack.mIsAbleBack = true;
+                    pBack.mIsAbleBack = true;
                 }
 
                 if (dir == MoveDirection.kMoveLeft && pPoint.x > pVec2.x - ver && pPoint.x < pVec1.x + ver)
                 {
-                    mBack.mIsAbleBack = true;
+                    pBack.mIsAbleBack = true;
                 }
 
-                if (mBack.mIsAbleBack)
+                if (pBack.mIsAbleBack)
                 {
-                    mBack.mPoint = pPoint;
-                    mBack.mPoint.y = pVec1.y;
+                    pBack.mPoint = pPoint;
+                    pBack.mPoint.y = pVec1.y;
                 }
             }
         }
 
-        return mBack;
+        return pBack;
     }
 
 }

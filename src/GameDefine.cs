@@ -132,10 +132,10 @@ public class GameDefine {
 		return false;
 	}
 		
-	public static int GetRandNum(int p1,int p2)
+	public static int GetRandNum(int pMin,int pMax)
 	{
-		// Integer Range excludes p2, so GetRandNum(0,3) returns 0, 1 or 2.
-		int tNum=UnityEngine.Random.Range(p1,p2);
+		// Integer Range excludes pMax, so GetRandNum(0,3) returns 0, 1 or 2.
+		int tNum=UnityEngine.Random.Range(pMin,pMax);
 		return tNum;
 	}
 	

@@ -37,21 +37,21 @@ public class GameMap : MonoBehaviour {
 		// corner, and further tiles stack one tile height upward until they pass the top, which
 		// assumes square tiles.
 		float tScale=MyCamera.mMapWidth/tWidth;
-		float temp1=tWidth*tScale;
-		float tpx=mLeftBottomPoint.x+temp1*0.5f;
-		float tpy=mLeftBottomPoint.y+temp1*0.5f;
+		float tTileSize=tWidth*tScale;
+		float tpx=mLeftBottomPoint.x+tTileSize*0.5f;
+		float tpy=mLeftBottomPoint.y+tTileSize*0.5f;
 		tObj1.transform.position=new Vector3(tpx,tpy,0);
 		tObj1.transform.localScale=new Vector3(tScale,tScale,tScale);
-		float tempy=tpy+temp1*0.5f;
+		float tempy=tpy+tTileSize*0.5f;
 		while(tempy<mRightTopPoint.y)
 		{
 			// Advances half a tile to the next centre, places the tile, then advances another half
 			// to its top edge.
-			tempy+=temp1*0.5f;
+			tempy+=tTileSize*0.5f;
 			GameObject tObj2=Instantiate(GameRes.GetInstance().mGroundBkObject);
 			tObj2.transform.position=new Vector3(tpx,tempy,0);
 			tObj2.transform.localScale=new Vector3(tScale,tScale,tScale);
-			tempy+=temp1*0.5f;
+			tempy+=tTileSize*0.5f;
 			Debug.Log("Create Bk....");
 		}
 	}

@@ -16,7 +16,7 @@ public class GameOver : MonoBehaviour
     private bool mIsWin = false;
     private GameObject mRankText;
     private float mTimeIndex = 0f;
-    private int mFlag = 0;
+    private int mRollNum = 0;
 
     /// <summary>
     /// Static so code outside this panel can store the rank; zero means no rank has arrived yet and
@@ -214,14 +214,14 @@ public class GameOver : MonoBehaviour
         {
             // Shows a new random number every 0.05 s for at least 30 changes, about 1.5 s, and
             // keeps rolling after that until a nonzero rank has come in.
-            if (mMyRank == 0 || mFlag < 30)
+            if (mMyRank == 0 || mRollNum < 30)
             {
                 if( mTimeIndex >= 0.05f )
                 {
                     int pNum = GameDefine.GetRandNum(10, 100);
                     mRankText.GetComponent<Text>().text = "" + pNum;
                     mTimeIndex = 0f;
-                    mFlag++;
+                    mRollNum++;
                 }
             }
             else {

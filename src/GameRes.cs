@@ -68,8 +68,8 @@ public class GameRes : MonoBehaviour
     {
         for(int j = 0; j < 3; j++ )
         {
-            List< Sprite > mSpriteList = new List< Sprite >();
-            mBombListArray.Add(mSpriteList);
+            List< Sprite > pSpriteList = new List< Sprite >();
+            mBombListArray.Add(pSpriteList);
         }
 
         for (int i = 0; i < 25; i++)

@@ -160,30 +160,30 @@ public class GameUI : MonoBehaviour
         }
     }
 
-    public bool UseBullet(int pFlag)
+    public bool UseBullet(int pType)
     {
-        // pFlag here counts from 1, unlike AddBullet; any value outside 1 to 3 falls back to ammo
+        // pType here counts from 1, unlike AddBullet; any value outside 1 to 3 falls back to ammo
         // A.
-        pFlag -= 1;
-        if( pFlag < 0 || pFlag > 2 )
+        pType -= 1;
+        if( pType < 0 || pType > 2 )
         {
-            pFlag = 0;
+            pType = 0;
         }
 
         // An empty counter starts the blink and the warning text, and no ammo is spent.
-        if (mBulletNum[pFlag] <= 0)
+        if (mBulletNum[pType] <= 0)
         {
-            mTransparentNum[pFlag] = 0;
-            ShowWord( pFlag );
+            mTransparentNum[pType] = 0;
+            ShowWord( pType );
             return false;
         }
-        mBulletNum[pFlag] -= 1;
-        mBulletNumObject[pFlag].GetComponent<TCNum>().ShowNewNum(mBulletNum[pFlag].ToString());
+        mBulletNum[pType] -= 1;
+        mBulletNumObject[pType].GetComponent<TCNum>().ShowNewNum(mBulletNum[pType].ToString());
 
         return true;
     }
 
-    private void ShowWord(int pFlag)
+    private void ShowWord(int pType)
     {
         if(mIsAbleShowWord == false )
         {
@@ -214,7 +214,7 @@ public class GameUI : MonoBehaviour
         pVec = Camera.main.ScreenToWorldPoint(pVec);
         pVec.z = 0;
 
-        GameObject pObject = GameLayer.GetInstance().CreateTextObject(pWord[pFlag], pVec);
+        GameObject pObject = GameLayer.GetInstance().CreateTextObject(pWord[pType], pVec);
 
         pVec = pObject.transform.localPosition;
         pVec.y += 100;

@@ -29,10 +29,10 @@ public class LifeBar : MonoBehaviour {
         SetTexture(pFillAmount);
     }
 
-    void SetTexture(float p) {
+    void SetTexture(float pFillAmount) {
         // This creates a new Sprite on every call; the pivot (0, 0.5) keeps the left edge fixed as
         // the bar shrinks.
-        Sprite pSprite = Sprite.Create(mTexture , new Rect(0,0 , mTexture.width * p , mTexture.height) , new Vector2(0,0.5f));
+        Sprite pSprite = Sprite.Create(mTexture , new Rect(0,0 , mTexture.width * pFillAmount , mTexture.height) , new Vector2(0,0.5f));
         mLife.GetComponent<SpriteRenderer>().sprite = pSprite;
     }
 

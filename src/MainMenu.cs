@@ -209,15 +209,15 @@ public class MainMenu : MonoBehaviour {
     }
 
     void SetLauguage() {
-        Text pString = transform.Find("InputField/Placeholder").GetComponent<Text>();
+        Text pPlaceholder = transform.Find("InputField/Placeholder").GetComponent<Text>();
         if (GameDefine.kLauguage == GameLauguage.kChina) {
-            pString.text = "点击输入昵称";
+            pPlaceholder.text = "点击输入昵称";
         }
         else if (GameDefine.kLauguage == GameLauguage.kTaiwan) {
-            pString.text = "點擊輸入昵稱";
+            pPlaceholder.text = "點擊輸入昵稱";
         }
         else {
-            pString.text = "Click To Input";
+            pPlaceholder.text = "Click To Input";
         }
 
     }

@@ -100,9 +100,9 @@ public class RotateGun : MonoBehaviour
 		// Needs at least two guns: with only one, no index differs from the current one and this
 		// loop never ends.
 		while (true) {
-            int rr = GameDefine.GetRandNum (0, mGunList.Count);
-			if (rr != mCurrentMoveGunNum) {
-				mCurrentMoveGunNum = rr;
+            int r = GameDefine.GetRandNum (0, mGunList.Count);
+			if (r != mCurrentMoveGunNum) {
+				mCurrentMoveGunNum = r;
 				break;
 			}
 		}

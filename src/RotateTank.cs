@@ -39,10 +39,10 @@ public class RotateTank:EnemyTank
 	protected void ChangeTankPic(){
 		// Chooses one of several tank skins; each skin is three sprites named _01 body, _02 tower,
 		// _03 gun.
-		int num = GameDefine.GetRandNum (2,6);
-		string file_0 = "Sprite/Tank/Tank0" + num + "_01";
-		string file_1 = "Sprite/Tank/Tank0" + num + "_02";
-		string file_2 = "Sprite/Tank/Tank0" + num + "_03";
+		int skinNum = GameDefine.GetRandNum (2,6);
+		string file_0 = "Sprite/Tank/Tank0" + skinNum + "_01";
+		string file_1 = "Sprite/Tank/Tank0" + skinNum + "_02";
+		string file_2 = "Sprite/Tank/Tank0" + skinNum + "_03";
 		Sprite sprite_0 = Resources.Load (file_0, typeof(Sprite)) as Sprite;
 		Sprite sprite_1 = Resources.Load (file_1, typeof(Sprite)) as Sprite;
 		Sprite sprite_2 = Resources.Load (file_2, typeof(Sprite)) as Sprite;
@@ -124,21 +124,21 @@ public class RotateTank:EnemyTank
 
 	//判断两个角度是否一致
 	protected bool isTwoAngleEqual(float pA,float pB){
-		float dd = 0;
+		float diff = 0;
 		if (pA > pB) {
-			dd = pA - pB;
+			diff = pA - pB;
 		} else {
-			dd = pB - pA;
+			diff = pB - pA;
 		} 
 		// The difference is reduced modulo 360, so 370 and 10 count as equal. Only the integer
 		// part is used for the wrap, while the fraction is kept.
-		int dd1 = (int)dd;
-		int num = dd1 / 360;
-		float dd2 = dd - 360 * num;
+		int wholeDiff = (int)diff;
+		int turnNum = wholeDiff / 360;
+		float diffIn360 = diff - 360 * turnNum;
 			
 		// The tolerance is 1.5 frames of rotation: at 200 deg/s and 60 fps it is about 5 degrees,
 		// wide enough that a step of one frame cannot skip past the target.
-		if (dd2 < 1.5 * Time.deltaTime * mRotateSpeed) {
+		if (diffIn360 < 1.5 * Time.deltaTime * mRotateSpeed) {
 			return true;
 		}
 		return false;
@@ -147,11 +147,11 @@ public class RotateTank:EnemyTank
 	//开始旋转炮筒
 	protected void BeginRotateGun(){
 		mIsMove = false;
-		float fAngle = GetAngleByDirection (mMoveDirection);
-		float f = TCVector.GetAngleTwoPoint (this.transform.position, GameLayer.GetInstance().mTank.transform.position);
+		float hullAngle = GetAngleByDirection (mMoveDirection);
+		float playerAngle = TCVector.GetAngleTwoPoint (this.transform.position, GameLayer.GetInstance().mTank.transform.position);
 		// The target is relative to the hull's facing because the tower is a child rotated in
 		// local space.
-		float resAngle = f - fAngle;
+		float resAngle = playerAngle - hullAngle;
 		mTargetAngle = resAngle;
 		mEnemyTankState = EnemyTankState.kRotateTower;
 		mCurrentTowerAngle = mTower.transform.localEulerAngles.z;

@@ -132,19 +132,19 @@ public class SelectGame:MonoBehaviour
 	/// </summary>
 	private void LoadScrollPoint(){
 		mWhitePoint = this.transform.Find ("WhitePoint").gameObject;
-		GameObject p2 = this.transform.Find ("BlackPoint").gameObject;
+		GameObject pBlackPoint = this.transform.Find ("BlackPoint").gameObject;
 		mPointY = mWhitePoint.transform.position.y;
 		// Needs mAreaWidth and mTotalPage set first; GetPointVec depends on both.
 		mWhitePoint.transform.position = GetPointVec (0);
-		p2.transform.position = GetPointVec (0);
-		mBlackPointVec.Add (p2);
+		pBlackPoint.transform.position = GetPointVec (0);
+		mBlackPointVec.Add (pBlackPoint);
 		for (int i = 1; i < mTotalPage; i++) {
 			// One black dot is cloned per extra page from the scene's template, which serves as
 			// the first page's dot.
-			GameObject pButton = Instantiate(p2, GetPointVec(i), Quaternion.identity);
-			pButton.transform.SetParent (this.transform, true);
-			pButton.transform.localScale = new Vector3 (0.95f, 0.95f, 0.95f);
-			mBlackPointVec.Add (pButton);
+			GameObject pPoint = Instantiate(pBlackPoint, GetPointVec(i), Quaternion.identity);
+			pPoint.transform.SetParent (this.transform, true);
+			pPoint.transform.localScale = new Vector3 (0.95f, 0.95f, 0.95f);
+			mBlackPointVec.Add (pPoint);
 		}
 	}
 
@@ -197,10 +197,10 @@ public class SelectGame:MonoBehaviour
 			for (int j = 0; j < mPropY; j++) {
 				// Levels are numbered row by row: on page 1, column i and row j give j*6+i+1, and
 				// each page adds 24.
-				int num = j * mPropX + i + 1 + (pageNum-1) * mPropX * mPropY;
-				if (num <= GameDefine.kTotalLevelNum) {
+				int levelNum = j * mPropX + i + 1 + (pageNum-1) * mPropX * mPropY;
+				if (levelNum <= GameDefine.kTotalLevelNum) {
 					Vector3 pVec = new Vector3 (leftUpCornerX + i * stepX, leftUpCornerY - j * stepY, 0);
-					InitButton (pVec, num);
+					InitButton (pVec, levelNum);
 				}
 			}
 		}
@@ -241,13 +241,13 @@ public class SelectGame:MonoBehaviour
 			});
 
 			//初始化星座显示
-			int num = GameDefine.GetStarNum (pLevelNum);
+			int starNum = GameDefine.GetStarNum (pLevelNum);
 			for (int i = 1; i <= 3; i++) {
-				string starNum = "Star0" + i.ToString ();
-				GameObject star = pButton.transform.Find (starNum).gameObject;
+				string starName = "Star0" + i.ToString ();
+				GameObject star = pButton.transform.Find (starName).gameObject;
 				// Stars past the earned count are hidden; each button prefab must contain
 				// Star01..Star03.
-				if (i > num) {
+				if (i > starNum) {
 					star.SetActive (false);
 				}
 			}
