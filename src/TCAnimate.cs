@@ -101,8 +101,6 @@ public class TCAnimate : MonoBehaviour
                         if (mRepeatNum == 0)
                         {
                             mIsAblePlay = false;
-                            mSpriteRender.sprite = mSpriteList[mCurrentFrame];
-                            return;
                         }
                     }
                 }

@@ -89,8 +89,6 @@ public class TCBomb : MonoBehaviour
                         if (mRepeatNum == 0)
                         {
                             mIsAblePlay = false;
-                            mSpriteRender.sprite = GameRes.GetInstance().mBombListArray[mBombNum-1][mCurrentFrame];
-                            return;
                         }
                     }
                 }
